@@ -534,7 +534,7 @@ namespace SuperMap.RealEstate.Launcher.Deploy
                                 "配置Update的文件不存在！\r\n\r\n" +
                                 "类型：" + group + "\r\n" +
                                 "配置：" + groupName + "\r\n" +
-                                "文件：" + groupFile.Replace(group_Path, ""),
+                                "文件：" + line,
                                 "示例软件",
                                 MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             line = reader.ReadLine();
@@ -576,7 +576,7 @@ namespace SuperMap.RealEstate.Launcher.Deploy
                                     "压缩7z更新包文件失败！\r\n\r\n" +
                                     "类型：" + group + "\r\n" +
                                     "配置：" + groupName + "\r\n" +
-                                    "文件：" + groupFile.Replace(group_Path, ""),
+                                    "文件：" + item.Key,
                                     "示例软件",
                                     MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 continue;
