@@ -22,7 +22,13 @@ namespace SuperMap.RealEstate.Launcher
         {
             _WebClient = new WebClient();
             _WebClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(WebClient_DownloadProgressChanged);
+            _WebClient.DownloadFileCompleted += (sender, e) => DownloadFileCompleted?.Invoke(this, new DownloadCopletedEventArgs(e));
         }
+
+        /// <summary>
+        /// 文件下载完成、出错或被终止时发生
+        /// </summary>
+        public event EventHandler<DownloadCopletedEventArgs> DownloadFileCompleted;
 
         /// <ModelGuid>d8957b57-8448-4071-9ae3-121fc6244fe4</ModelGuid>
         private void WebClient_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
