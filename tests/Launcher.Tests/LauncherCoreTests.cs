@@ -60,7 +60,7 @@ namespace Launcher.Tests
         private static string ArgumentsScript(string folder, string name)
         {
             var script = folder + name;
-            File.WriteAllText(script, "#!/bin/sh\npwd > \"$0.txt\"\nfor a in \"$@\"; do printf '%s\\n' \"$a\" >> \"$0.txt\"; done\n");
+            File.WriteAllText(script, "#!/bin/sh\n{ pwd; for a in \"$@\"; do printf '%s\\n' \"$a\"; done; } > \"$0.tmp\" && mv \"$0.tmp\" \"$0.txt\"\n");
             Process.Start("chmod", "+x \"" + script + "\"").WaitForExit();
             return script;
         }
@@ -68,7 +68,6 @@ namespace Launcher.Tests
         private static string[] ArgumentsOf(string script)
         {
             for (var i = 0; i < 100 && !File.Exists(script + ".txt"); i++) Thread.Sleep(100);
-            Thread.Sleep(200);
             return File.ReadAllLines(script + ".txt");
         }
 
