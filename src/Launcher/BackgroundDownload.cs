@@ -33,10 +33,7 @@ namespace SuperMap.RealEstate.Launcher
         /// <ModelGuid>d8957b57-8448-4071-9ae3-121fc6244fe4</ModelGuid>
         private void WebClient_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
-            if (_WebClient.IsBusy)
-            {
-                Progress1Value = e.ProgressPercentage;
-            }
+            Progress1Value = e.ProgressPercentage;
         }
 
         /// <summary>

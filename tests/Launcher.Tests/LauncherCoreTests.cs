@@ -189,7 +189,7 @@ namespace Launcher.Tests
                 download.DownloadFileCompleted += (s, e) => completed = e;
                 download.DownloadFileAsync(Serve(body, body.Length), file);
                 download.WaitingForDownloadFileAsyncCompleted();
-                WaitFor(() => completed != null);
+                WaitFor(() => completed != null && download.Progress1Value == 100);
 
                 Assert.Equal(body, File.ReadAllBytes(file));
                 Assert.Equal(100, download.Progress1Value);
