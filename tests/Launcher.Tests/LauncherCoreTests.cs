@@ -129,11 +129,14 @@ namespace Launcher.Tests
         }
 
         [Fact]
-        public void Md5_OfFile_AndMissingFileThrows()
+        public void Md5_OfFile_HeldOpenFile_AndMissingFileThrows()
         {
             var file = NewFolder() + "abc.txt";
             File.WriteAllText(file, "abc");
             Assert.Equal("900150983cd24fb0d6963f7d28e17f72", LaunchHelper.GetMD5HashFromFile(file));
+            // Held open with read sharing only, as Windows holds a running program's file.
+            using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+                Assert.Equal("900150983cd24fb0d6963f7d28e17f72", LaunchHelper.GetMD5HashFromFile(file));
             var e = Assert.Throws<Exception>(() => LaunchHelper.GetMD5HashFromFile(file + ".missing"));
             Assert.StartsWith("GetMD5HashFromFile() fail,error:", e.Message);
         }
