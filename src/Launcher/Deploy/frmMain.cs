@@ -227,13 +227,17 @@ namespace SuperMap.RealEstate.Launcher.Deploy
 
                 // Resources are looked up as "SuperMap.RealEstate.Launcher.Deploy.Resources." plus
                 // the file name, so embedded files must keep exactly these names.
-                Stream rs = Assembly.GetExecutingAssembly().GetManifestResourceStream("SuperMap.RealEstate.Launcher.Deploy.Resources." + item);
-                byte[] b = new byte[rs.Length];
-                rs.Read(b, 0, b.Length);
+                using (Stream rs = Assembly.GetExecutingAssembly().GetManifestResourceStream("SuperMap.RealEstate.Launcher.Deploy.Resources." + item))
+                {
+                    byte[] b = new byte[rs.Length];
+                    rs.Read(b, 0, b.Length);
 
-                FileStream fs = new FileStream(p + item, FileMode.OpenOrCreate, FileAccess.Write);
-                fs.Write(b, 0, b.Length);
-                fs.Close();
+                    using (FileStream fs = new FileStream(p + item, FileMode.OpenOrCreate, FileAccess.Write))
+                    {
+                        fs.Write(b, 0, b.Length);
+                        fs.Close();
+                    }
+                }
             }
         }
 
@@ -407,6 +411,8 @@ namespace SuperMap.RealEstate.Launcher.Deploy
                             line = reader.ReadLine();
                         }
                         group_Config_Version.AppendLine("");
+                        // The line after the ServerFile lines starts the next entry; keep it.
+                        if (!string.IsNullOrEmpty(line)) group_Config_Version.AppendLine(line);
                     }
                 }
                 reader.Close();
@@ -561,10 +567,6 @@ namespace SuperMap.RealEstate.Launcher.Deploy
                             // Example: the third file becomes "ServerFile_03.7z.Deploy". From 100
                             // on, the number has three digits.
                             line = "ServerFile_" + index.ToString().PadLeft(2, '0') + ".7z.Deploy";
-                            // Each collection line is "relative path:md5:archive path", with the
-                            // archive path relative to the base directory and using forward
-                            // slashes.
-                            iniValueItem.AppendLine(item.Key + ":" + item.Value + ":" + (group_Zip + line).Replace("\\", "/"));
 
                             zip_Deploy = AppPath + group_Zip + line;
                             var isZipUpdateSuccess = Compress7z.Zip(zip_Deploy, group_Path + item.Key);
@@ -581,6 +583,11 @@ namespace SuperMap.RealEstate.Launcher.Deploy
                                     MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 continue;
                             }
+
+                            // Each collection line is "relative path:md5:archive path", with the
+                            // archive path relative to the base directory and using forward
+                            // slashes. Only archives that were packed are listed.
+                            iniValueItem.AppendLine(item.Key + ":" + item.Value + ":" + (group_Zip + line).Replace("\\", "/"));
                         }
                     }
 
