@@ -52,7 +52,8 @@ namespace SuperMap.RealEstate.Launcher
         public void DownloadFileAsync(string url, string fileName)
         {
             string folder = Path.GetDirectoryName(fileName);
-            if (!Directory.Exists(folder))
+            // A bare file name has no folder part, and goes to the current directory.
+            if (folder != "" && !Directory.Exists(folder))
             {
                 Directory.CreateDirectory(folder);
             }
