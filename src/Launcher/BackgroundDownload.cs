@@ -3,7 +3,6 @@ using System.Net;
 using System.Threading;
 using System.IO;
 using System.Windows.Forms;
-using System.Runtime.CompilerServices;
 using System.ComponentModel;
 
 namespace SuperMap.RealEstate.Launcher

@@ -2,7 +2,6 @@ using SuperMap.RealEstate.Launcher;
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -133,14 +132,14 @@ namespace SuperMap.RealEstate.Launcher_WinForm
         /// <ModelGuid>eae87b73-689a-44b2-87fd-87bc4aa8afd1</ModelGuid>
         public static void SetMessageValue(string value)
         {
-            int MD5Value = new Random().Next(10000, 20000);
-            string filepath = _MessagePath + MD5Value.ToString() + ".txt";
+            int fileNumber = new Random().Next(10000, 20000);
+            string filepath = _MessagePath + fileNumber.ToString() + ".txt";
             using (StreamWriter sw = File.CreateText(filepath))
             {
                 sw.Write(value);
                 sw.Close();
             }
-            IntPtr lParam = (IntPtr)MD5Value;
+            IntPtr lParam = (IntPtr)fileNumber;
             SendMessage(GethWnd(), hWnd_ProcessText, Default_wParam, lParam);
         }
 
@@ -193,7 +192,7 @@ namespace SuperMap.RealEstate.Launcher_WinForm
                     _ProcessID = Init_hWnd();
                     process = Process.GetProcessById(_ProcessID);
                 }
-                return process.MainWindowHandle; ;
+                return process.MainWindowHandle;
             }
             catch (Exception ex)
             {
