@@ -32,12 +32,12 @@ namespace SuperMap.RealEstate.Launcher
                 Error = new Exception("未初始化，你可能视图直接打开程序！");
                 return;
             }
-            string Splitchar = "galdenix://";
-            if (!value.StartsWith(Splitchar))
+            string protocolPrefix = "galdenix://";
+            if (!value.StartsWith(protocolPrefix))
             {
-                throw new Exception("必须以" + Splitchar + "开头！");
+                throw new Exception("必须以" + protocolPrefix + "开头！");
             }
-            string splitvalue = (value.Substring(Splitchar.Length));
+            string splitvalue = value.Substring(protocolPrefix.Length);
             string[] str = splitvalue.Split('/');
             Type = str[0];
             HostUrl = str[1].ToDecrypt();
