@@ -98,13 +98,13 @@ namespace SuperMap.RealEstate.Launcher.Deploy
 
                     line = reader.ReadLine();
                     iniValueItem.AppendLine(line);
-                    var groupPath = line = reader.ReadLine();
-                    groupPath = line.Split(':')[1];
+                    line = reader.ReadLine();
+                    var groupPath = line.Split(':')[1];
                     iniValueItem.AppendLine(line);
 
-                    var groupFile = line = reader.ReadLine();
+                    line = reader.ReadLine();
                     iniValueItem.AppendLine(line);
-                    groupFile = line.Split(':')[1];
+                    var groupFile = line.Split(':')[1];
 
                     line = reader.ReadLine();
                     var line_Version = line;
@@ -459,19 +459,19 @@ namespace SuperMap.RealEstate.Launcher.Deploy
                     line = reader.ReadLine();
                     iniValueItem.AppendLine(line);
 
-                    var groupPath = line = reader.ReadLine();
-                    groupPath = line.Split(':')[1];
+                    line = reader.ReadLine();
+                    var groupPath = line.Split(':')[1];
                     iniValueItem.AppendLine(line);
 
-                    var groupFile = line = reader.ReadLine();
+                    line = reader.ReadLine();
                     iniValueItem.AppendLine(line);
-                    groupFile = line.Split(':')[1];
+                    var groupFile = line.Split(':')[1];
 
-                    var groupVersion = line = reader.ReadLine();
+                    line = reader.ReadLine();
                     iniValueItem.AppendLine(line);
                     // The version is used as written. UpdateVersion_AppRuns runs just before and
                     // fills it from the file.
-                    groupVersion = line.Split(':')[1];
+                    var groupVersion = line.Split(':')[1];
 
                     var group_Zip = group + "_Deploy\\" +
                         groupPath + "\\" + groupVersion.Replace(".", "_") + "\\";
