@@ -22,10 +22,10 @@ namespace SuperMap.RealEstate.Launcher
         /// 压缩文件
         /// </summary>
         /// <param name="zipFileName">7z压缩包绝对路径</param>
-        /// <param name="fileName">需要压缩的文件集合</param>
+        /// <param name="fileNames">需要压缩的文件集合</param>
         /// <returns>成功返回true</returns>
         /// <ModelGuid>3e358abb-d325-4a82-a63a-16495d8374d0</ModelGuid>
-        public static bool Zip(string zipFileName, ArrayList fileName)
+        public static bool Zip(string zipFileName, ArrayList fileNames)
         {
             try
             {
@@ -35,9 +35,9 @@ namespace SuperMap.RealEstate.Launcher
                 }
 
                 string arguments;
-                for (int i = 0; i < fileName.Count; i++)
+                for (int i = 0; i < fileNames.Count; i++)
                 {
-                    arguments = " a  \"" + RemoveQuotes(zipFileName) + "\" \"" + RemoveQuotes(fileName[i].ToString().Trim()) + "\"";
+                    arguments = " a  \"" + RemoveQuotes(zipFileName) + "\" \"" + RemoveQuotes(fileNames[i].ToString().Trim()) + "\"";
                     if (!SeventZPrcess(arguments))
                     {
                         return false;
@@ -134,7 +134,6 @@ namespace SuperMap.RealEstate.Launcher
             proc.StartInfo.CreateNoWindow = false;
             proc.StartInfo.Arguments = arguments;
             proc.Start();
-            proc.WaitForExit();
             int resultCode = 0;
             proc.WaitForExit();
             if (proc.HasExited)
