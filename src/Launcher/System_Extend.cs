@@ -14,7 +14,7 @@ namespace SuperMap.RealEstate.Launcher
         /// <summary>
         /// 加密用Key
         /// </summary>
-        private const string _descKey = @"CHANGEME";
+        private const string _desKey = @"CHANGEME";
 
         /// <summary>
         /// 解密
@@ -37,8 +37,8 @@ namespace SuperMap.RealEstate.Launcher
                         int value = Convert.ToInt32(encryptText.Substring(i * 2, 2), 16);
                         encryptedBytes[i] = (byte)value;
                     }
-                    des.Key = System.Text.ASCIIEncoding.ASCII.GetBytes(_descKey);
-                    des.IV = System.Text.ASCIIEncoding.ASCII.GetBytes(_descKey);
+                    des.Key = System.Text.ASCIIEncoding.ASCII.GetBytes(_desKey);
+                    des.IV = System.Text.ASCIIEncoding.ASCII.GetBytes(_desKey);
                     //解密  
                     using (MemoryStream msResult = new MemoryStream())
                     {
@@ -72,11 +72,10 @@ namespace SuperMap.RealEstate.Launcher
                 }
                 using (DESCryptoServiceProvider des = new DESCryptoServiceProvider())
                 {
-                    StringBuilder
-                       SBuilder = new StringBuilder();
+                    StringBuilder SBuilder = new StringBuilder();
                     byte[] encryptedBytes = Encoding.Default.GetBytes(value);
-                    des.Key = System.Text.ASCIIEncoding.ASCII.GetBytes(_descKey);
-                    des.IV = System.Text.ASCIIEncoding.ASCII.GetBytes(_descKey);
+                    des.Key = System.Text.ASCIIEncoding.ASCII.GetBytes(_desKey);
+                    des.IV = System.Text.ASCIIEncoding.ASCII.GetBytes(_desKey);
                     using (MemoryStream msResult = new MemoryStream())
                     {
                         CryptoStream csResult = new CryptoStream(msResult, des.CreateEncryptor(), CryptoStreamMode.Write);
