@@ -214,9 +214,9 @@ namespace SuperMap.RealEstate.Launcher.Deploy
         /// 保存7z使用的文件
         /// </summary>
         /// <param name="resourceFileList"></param>
-        public static void Save7zResouceFile(string Path, params string[] resourceFileList)
+        public static void Save7zResouceFile(string AppPath, params string[] resourceFileList)
         {
-            var p = Path + "Core\\";
+            var p = AppPath + "Core\\";
             if (!Directory.Exists(p)) Directory.CreateDirectory(p);
 
             foreach (var item in resourceFileList)
